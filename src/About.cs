@@ -232,11 +232,11 @@ namespace SolbeVio.Tiers
 
         private void btnRegistration_Click(object sender, EventArgs e)
         {
-            // An empty owner name only shows a warning; execution falls through and the dialog is
-            // still opened with just the prefix as the name.
+            // An empty owner name shows a warning and opens no dialog.
             if (string.IsNullOrEmpty((SystemState.OwnerName).ToString()))
             {
                 MessageBox.Show("Owner name is empty. Please open Start Menu/Settings and set the Owner information.", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                return;
             }
             // Same construction as in About_Load, so registering here checks against the same
             // name, path, key and title as the load-time check. The title is trimmed of leading
