@@ -28,8 +28,6 @@ namespace SolbeVio.Tiers.Tests
 
 		public void Dispose()
 		{
-			// Lets Mono handle the events of the windows this test closed before the next one opens its own.
-			Application.DoEvents();
 			Directory.Delete(dir, true);
 		}
 
