@@ -109,12 +109,13 @@ namespace SolbeVio.Tiers
 				string site = @"http://www.vendor.example/version/CurrentVersion.php?product=" + _productName;
 				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(site);
 				request.Credentials = CredentialCache.DefaultCredentials;
-				HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-				Stream resStream = response.GetResponseStream();
-				StreamReader reader = new StreamReader(resStream);
-				versionFromSite = reader.ReadToEnd();
-				reader.Close();
-				response.Close();
+				using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+				{
+					Stream resStream = response.GetResponseStream();
+					StreamReader reader = new StreamReader(resStream);
+					versionFromSite = reader.ReadToEnd().Trim();
+					reader.Close();
+				}
 			}
 			catch
 			{
@@ -125,10 +126,10 @@ namespace SolbeVio.Tiers
 
 			if (!string.IsNullOrEmpty(versionFromSite))
 			{
-				// Plain string comparison, not a version ordering: any difference from the local
-				// version, including an older or whitespace-padded reply, is reported as a new
-				// release.
-				if (!versionFromSite.Equals(_version))
+				// Versions that parse are ordered, so only a newer one on the site is reported as a
+				// new release; others are compared as plain strings.
+				Version siteVersion, localVersion;
+				if (Version.TryParse(versionFromSite, out siteVersion) && Version.TryParse(_version, out localVersion) ? siteVersion > localVersion : !versionFromSite.Equals(_version))
 				{
 					MessageBox.Show("New release v" + versionFromSite + " is available", "SolbeVioSofts");
 				}
@@ -171,6 +172,7 @@ namespace SolbeVio.Tiers
 			{
 				MessageBox.Show("You have not a valid mail account", "SolbeVioSofts");
 			}
+			outlookSession.Dispose();
 		}
 
 		private void picBtnFackbook_Click(object sender, System.EventArgs e)
@@ -205,6 +207,7 @@ namespace SolbeVio.Tiers
 			{
 				MessageBox.Show("You have not a valid mail account", "SolbeVioSofts");
 			}
+			outlookSession.Dispose();
 		}
 
 		private void picBtnHome_Click(object sender, System.EventArgs e)
@@ -227,7 +230,7 @@ namespace SolbeVio.Tiers
         {
             // Inset by one pixel and shrunk by two so the whole border stays inside the panel's
             // client area.
-            e.Graphics.DrawRectangle(new Pen(Color.Black), 1, 1, panel3.Width - 2, panel3.Height - 2);
+            e.Graphics.DrawRectangle(Pens.Black, 1, 1, panel3.Width - 2, panel3.Height - 2);
         }
 
         private void btnRegistration_Click(object sender, EventArgs e)

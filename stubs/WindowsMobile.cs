@@ -41,7 +41,7 @@ namespace Microsoft.WindowsMobile.PocketOutlook
 		public string BodyText;
 	}
 
-	public class OutlookSession
+	public class OutlookSession : IDisposable
 	{
 		public List<Account> EmailAccounts = new List<Account>();
 
@@ -52,6 +52,11 @@ namespace Microsoft.WindowsMobile.PocketOutlook
 			{
 				EmailAccounts.Add(new Account { Name = name });
 			}
+		}
+
+		// The device's session holds native resources; this one holds none.
+		public void Dispose()
+		{
 		}
 	}
 
