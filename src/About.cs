@@ -46,7 +46,7 @@ namespace SolbeVio.Tiers
         private MenuItem menuItem1;
         private Panel panel3;
         private Label lbLicenseState;
-        private Button btnRegistratipn;
+        private Button btnRegistration;
 		#endregion
 
 
@@ -255,7 +255,7 @@ namespace SolbeVio.Tiers
                 // Removing the button from panel3 rather than hiding it means it cannot come back
                 // on this form instance; a registered user never sees it again until the form is
                 // recreated.
-                panel3.Controls.Remove(btnRegistratipn);
+                panel3.Controls.Remove(btnRegistration);
             }
         }
 
@@ -273,7 +273,7 @@ namespace SolbeVio.Tiers
                 tbLicenseComment.ForeColor = Color.Blue;
                 ProductLicenseComment = ">>>This is an registred version<<<";
                 ProductLicenseState = "Licensed to " + SystemState.OwnerName;
-                panel3.Controls.Remove(btnRegistratipn);
+                panel3.Controls.Remove(btnRegistration);
             }
             else
             {
@@ -321,7 +321,7 @@ namespace SolbeVio.Tiers
             this.label2 = new System.Windows.Forms.Label();
             this.tbLicenseComment = new System.Windows.Forms.Label();
             this.panel3 = new System.Windows.Forms.Panel();
-            this.btnRegistratipn = new System.Windows.Forms.Button();
+            this.btnRegistration = new System.Windows.Forms.Button();
             this.lbLicenseState = new System.Windows.Forms.Label();
             this.panel1.SuspendLayout();
             this.panel2.SuspendLayout();
@@ -465,7 +465,7 @@ namespace SolbeVio.Tiers
             // 
             // panel3
             // 
-            this.panel3.Controls.Add(this.btnRegistratipn);
+            this.panel3.Controls.Add(this.btnRegistration);
             this.panel3.Controls.Add(this.lbLicenseState);
             this.panel3.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panel3.Location = new System.Drawing.Point(0, 66);
@@ -473,15 +473,15 @@ namespace SolbeVio.Tiers
             this.panel3.Size = new System.Drawing.Size(240, 108);
             this.panel3.Paint += new System.Windows.Forms.PaintEventHandler(this.panel3_Paint);
             // 
-            // btnRegistratipn
+            // btnRegistration
             // 
-            this.btnRegistratipn.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Regular);
-            this.btnRegistratipn.Location = new System.Drawing.Point(16, 50);
-            this.btnRegistratipn.Name = "btnRegistratipn";
-            this.btnRegistratipn.Size = new System.Drawing.Size(206, 23);
-            this.btnRegistratipn.TabIndex = 1;
-            this.btnRegistratipn.Text = "Register now ...";
-            this.btnRegistratipn.Click += new System.EventHandler(this.btnRegistration_Click);
+            this.btnRegistration.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Regular);
+            this.btnRegistration.Location = new System.Drawing.Point(16, 50);
+            this.btnRegistration.Name = "btnRegistration";
+            this.btnRegistration.Size = new System.Drawing.Size(206, 23);
+            this.btnRegistration.TabIndex = 1;
+            this.btnRegistration.Text = "Register now ...";
+            this.btnRegistration.Click += new System.EventHandler(this.btnRegistration_Click);
             // 
             // lbLicenseState
             // 

@@ -92,7 +92,7 @@ namespace SolbeVio.Tiers.Tests
 			Assert.Equal(">>>This is an unregistred version<<<", comment.Text);
 			Assert.Equal(Color.Red, comment.ForeColor);
 			Assert.Equal("TRIAL VERSION", Find<Label>(about, "lbLicenseState").Text);
-			Assert.Contains(Find<Button>(about, "btnRegistratipn"), Find<Panel>(about, "panel3").Controls.Cast<Control>());
+			Assert.Contains(Find<Button>(about, "btnRegistration"), Find<Panel>(about, "panel3").Controls.Cast<Control>());
 		}
 
 		[Theory]
@@ -164,7 +164,7 @@ namespace SolbeVio.Tiers.Tests
 			using (About about = Open())
 			{
 				string name = null;
-				List<string> seen = Answer(() => Find<Button>(about, "btnRegistratipn").PerformClick(), dialog =>
+				List<string> seen = Answer(() => Find<Button>(about, "btnRegistration").PerformClick(), dialog =>
 				{
 					name = Find<Label>(dialog, "lbName").Text;
 					Find<TextBox>(dialog, "tbSerial").Text = "00-11-22-33-44-55-66-77";
@@ -185,7 +185,7 @@ namespace SolbeVio.Tiers.Tests
 			using (About about = Open())
 			{
 				Assert.Equal(new[] { "ERROR: Owner name is empty. Please open Start Menu/Settings and set the Owner information." },
-					Answer(() => Find<Button>(about, "btnRegistratipn").PerformClick()));
+					Answer(() => Find<Button>(about, "btnRegistration").PerformClick()));
 			}
 		}
 
