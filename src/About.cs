@@ -39,7 +39,7 @@ namespace SolbeVio.Tiers
 		private System.Windows.Forms.LinkLabel linkLbEmail;
 		private System.Windows.Forms.Label tbProduct;
 		private System.Windows.Forms.Label tbLicenseComment;
-		private SolbeVio.Tiers.Controls.PictureButton picBtnFackbook;
+		private SolbeVio.Tiers.Controls.PictureButton picBtnFacebook;
 		private SolbeVio.Tiers.Controls.PictureButton picBtnEmail;
 		private SolbeVio.Tiers.Controls.PictureButton picBtnHome;
 		private SolbeVio.Tiers.Controls.PictureButton picBtnDownload;
@@ -175,7 +175,7 @@ namespace SolbeVio.Tiers
 			outlookSession.Dispose();
 		}
 
-		private void picBtnFackbook_Click(object sender, System.EventArgs e)
+		private void picBtnFacebook_Click(object sender, System.EventArgs e)
 		{
 			System.Diagnostics.Process p = new System.Diagnostics.Process();
             p.StartInfo.FileName = @"\Windows\iexplore.exe";
@@ -314,7 +314,7 @@ namespace SolbeVio.Tiers
             this.picBtnDownload = new SolbeVio.Tiers.Controls.PictureButton();
             this.picBtnHome = new SolbeVio.Tiers.Controls.PictureButton();
             this.picBtnEmail = new SolbeVio.Tiers.Controls.PictureButton();
-            this.picBtnFackbook = new SolbeVio.Tiers.Controls.PictureButton();
+            this.picBtnFacebook = new SolbeVio.Tiers.Controls.PictureButton();
             this.linkLbEmail = new System.Windows.Forms.LinkLabel();
             this.linkLabel1 = new System.Windows.Forms.LinkLabel();
             this.label3 = new System.Windows.Forms.Label();
@@ -369,7 +369,7 @@ namespace SolbeVio.Tiers
             this.panel2.Controls.Add(this.picBtnDownload);
             this.panel2.Controls.Add(this.picBtnHome);
             this.panel2.Controls.Add(this.picBtnEmail);
-            this.panel2.Controls.Add(this.picBtnFackbook);
+            this.panel2.Controls.Add(this.picBtnFacebook);
             this.panel2.Controls.Add(this.linkLbEmail);
             this.panel2.Controls.Add(this.linkLabel1);
             this.panel2.Controls.Add(this.label3);
@@ -407,17 +407,17 @@ namespace SolbeVio.Tiers
             this.picBtnEmail.Text = "pictureButton2";
             this.picBtnEmail.Click += new System.EventHandler(this.picBtnEmail_Click);
             // 
-            // picBtnFackbook
+            // picBtnFacebook
             // 
-            this.picBtnFackbook.Enabled = false;
-            this.picBtnFackbook.Image = ((System.Drawing.Image)(resources.GetObject("picBtnFackbook.Image")));
-            this.picBtnFackbook.Location = new System.Drawing.Point(36, 56);
-            this.picBtnFackbook.Name = "picBtnFackbook";
-            this.picBtnFackbook.Size = new System.Drawing.Size(32, 32);
-            this.picBtnFackbook.TabIndex = 7;
-            this.picBtnFackbook.Text = "pictureButton1";
-            this.picBtnFackbook.Visible = false;
-            this.picBtnFackbook.Click += new System.EventHandler(this.picBtnFackbook_Click);
+            this.picBtnFacebook.Enabled = false;
+            this.picBtnFacebook.Image = ((System.Drawing.Image)(resources.GetObject("picBtnFacebook.Image")));
+            this.picBtnFacebook.Location = new System.Drawing.Point(36, 56);
+            this.picBtnFacebook.Name = "picBtnFacebook";
+            this.picBtnFacebook.Size = new System.Drawing.Size(32, 32);
+            this.picBtnFacebook.TabIndex = 7;
+            this.picBtnFacebook.Text = "pictureButton1";
+            this.picBtnFacebook.Visible = false;
+            this.picBtnFacebook.Click += new System.EventHandler(this.picBtnFacebook_Click);
             // 
             // linkLbEmail
             // 
