@@ -111,8 +111,7 @@ namespace SolbeVio.Tiers
 				request.Credentials = CredentialCache.DefaultCredentials;
 				using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
 				{
-					Stream resStream = response.GetResponseStream();
-					StreamReader reader = new StreamReader(resStream);
+					StreamReader reader = new StreamReader(response.GetResponseStream());
 					versionFromSite = reader.ReadToEnd().Trim();
 					reader.Close();
 				}
@@ -166,7 +165,7 @@ namespace SolbeVio.Tiers
 				eMail.To.Add(new Recipient("support@vendor.example"));
 				eMail.Subject = "SolbeVioSofts - " + productName + "-" + productVersion;
 				eMail.BodyText = productName + "-" + productVersion;
-                MessagingApplication.DisplayComposeForm((Account)outlookSession.EmailAccounts[0], eMail);
+                MessagingApplication.DisplayComposeForm(outlookSession.EmailAccounts[0], eMail);
 			}
 			else
 			{
@@ -201,7 +200,7 @@ namespace SolbeVio.Tiers
 				eMail.To.Add(new Recipient("support@vendor.example"));
 				eMail.Subject = "SolbeVioSofts - " + productName + "-" + productVersion;
 				eMail.BodyText = productName + "-" + productVersion;
-                MessagingApplication.DisplayComposeForm((Account)outlookSession.EmailAccounts[0], eMail);
+                MessagingApplication.DisplayComposeForm(outlookSession.EmailAccounts[0], eMail);
 			}
 			else
 			{
