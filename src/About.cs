@@ -298,8 +298,8 @@ namespace SolbeVio.Tiers
 		}
 		
 		/// <summary>
-		/// M?thode requise pour la prise en charge du concepteur - ne modifiez pas
-		/// le contenu de cette m?thode avec l'?diteur de code.
+		/// Méthode requise pour la prise en charge du concepteur - ne modifiez pas
+		/// le contenu de cette méthode avec l'éditeur de code.
 		/// </summary>
 		private void InitializeComponent()
         {
